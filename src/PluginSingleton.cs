@@ -1,0 +1,14 @@
+/// <summary>
+/// One instance per type, made at first use.
+/// </summary>
+public class PluginSingleton<T> where T : class, new() {
+    private static T _instance;
+
+    public static T Instance {
+        get {
+            if (_instance == null)
+                _instance = new T();
+            return _instance;
+        }
+    }
+}
