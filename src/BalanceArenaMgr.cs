@@ -495,6 +495,7 @@ public class BalanceArenaMgr : PluginSingleton<BalanceArenaMgr> {
             BalanceArenaInfo info = new BalanceArenaInfo();
             info.SetData(p.infos[i]);
             RevengeInfoList.Add(info);
+            _playerRecordFinalMaxTime = Math.Max(_playerRecordFinalMaxTime, p.infos[i].createTime);
         }
         if (p.infos.Count == 0)
         {
@@ -506,8 +507,6 @@ public class BalanceArenaMgr : PluginSingleton<BalanceArenaMgr> {
         }
         if (needShowRevengeFlag == true)
         {
-            // _playerRecordFinalMaxTime is never raised from _kTime in this method, so the stored
-            // value is the baseline read above.
             LocalSave.SetString(_playerRecordFinalTimeKey, _playerRecordFinalMaxTime.ToString());
         }
     }
@@ -525,6 +524,7 @@ public class BalanceArenaMgr : PluginSingleton<BalanceArenaMgr> {
             BalanceArenaInfo info = new BalanceArenaInfo();
             info.SetData(p.info);
             RevengeInfoList.Add(info);
+            _playerRecordFinalMaxTime = Math.Max(_playerRecordFinalMaxTime, p.info.createTime);
             if (p.info.createTime > _kTime)
             {
                 needShowRevengeFlag = true;
