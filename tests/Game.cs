@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
 using CrystalNetClient;
 using Newtonsoft.Json;
 using Xunit;
@@ -19,6 +21,16 @@ static class Game {
     // Hands a packet of main type 33 to ProtolHandler, as the frame loop does.
     public static void Push(int sub, object data) {
         PluginSingleton<ProtolHandler>.Instance.HandlePacket(new NetworkPacket(33, sub, JsonConvert.SerializeObject(data)));
+    }
+
+    // The far end of Session.session, connected on loopback to a listener of the test's own.
+    public static TcpClient Server() {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        Session.session.Connect(IPAddress.Loopback.ToString(), ((IPEndPoint)listener.LocalEndpoint).Port);
+        TcpClient server = listener.AcceptTcpClient();
+        listener.Stop();
+        return server;
     }
 
     // A new player, so that no setting saved by an earlier run is found.

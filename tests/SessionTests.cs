@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -14,10 +13,7 @@ public class SessionTests {
 
     [Fact]
     public void OwnInfoGoesOnTheWireAndItsReplyFillsMyInfo() {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        Session.session.Connect(IPAddress.Loopback.ToString(), ((IPEndPoint)listener.LocalEndpoint).Port);
-        using (TcpClient server = listener.AcceptTcpClient()) {
+        using (TcpClient server = Game.Server()) {
             NetworkStream stream = server.GetStream();
             Game.Mgr.OnC2104_Balance_OwnInfo();
             byte[] sent = new byte[8];
@@ -37,7 +33,6 @@ public class SessionTests {
             PluginSingleton<ProtolHandler>.Instance.HandlePacket(packet);
             Assert.Equal(77, Game.Mgr.myInfo.cid);
         }
-        listener.Stop();
     }
 
     [Fact]
