@@ -48,5 +48,9 @@ public class SessionTests {
         Game.Push(0x04, new { own = new { cid = 5 } });
         Assert.Single(mgr.recordList);
         Assert.NotEqual(5, mgr.myInfo.cid);
+
+        mgr.Init();
+        Game.Push(0x14, new { fightReview = new { saveTime = 3 } });
+        Assert.Equal(2, mgr.recordList.Count);
     }
 }
