@@ -265,15 +265,16 @@ public class BalanceArenaMgr : PluginSingleton<BalanceArenaMgr> {
         List<CardInfo> list = ViewShowList();
         if (enemyInfo.defendTeam != null)
         {
-            // Iterating backwards lets a moved item be reinserted at 0 without being visited again
-            // by this loop.
-            for (int i = list.Count - 1; i >= 0; i--)
+            // Iterating forwards, a moved item goes to the front, behind i, so no item is skipped
+            // or visited twice; matching cards keep their order.
+            int front = 0;
+            for (int i = 0; i < list.Count; i++)
             {
                 if (list[i].cardData.ID == enemyInfo.defendTeam.forbidCard.cardData.ID)
                 {
                     CardInfo _cardInfo = list[i];
                     list.Remove(_cardInfo);
-                    list.Insert(0, _cardInfo);
+                    list.Insert(front++, _cardInfo);
                 }
             }
         }

@@ -180,6 +180,9 @@ public class ArenaTests {
         Game.Push(0x03, new { cid = 11, def = Team(new[] { 1 }, 5) });
         mgr.enemyInfo = mgr.otherThreeTeamInfoList[11];
         Assert.Equal(new[] { 5, 1, 2, 3 }, FreeIds(mgr.AtkViewShowList()));
+        // adjacent cards with the forbidden card's ID all go first, in their order
+        RefBalanceCard.balanceFreeCard[5].ID = 102;
+        Assert.Equal(new[] { 2, 5, 1, 3 }, FreeIds(mgr.AtkViewShowList()));
     }
 
     [Fact]
