@@ -489,14 +489,14 @@ public class BalanceArenaMgr : PluginSingleton<BalanceArenaMgr> {
         var p = _msg.GetPacketData<S_Balance_RevengeInfo.data>();
         RevengeInfoList.Clear();
         needShowRevengeFlag = false;
-        string _playerRecordFinalTimeKey = PluginSingleton<PlayerInforMgr>.Instance.playerInfo.id + "BalanceArenaRevengeFinalTime";
-        long _kTime = LocalSave.HasKey(_playerRecordFinalTimeKey) ? long.Parse(LocalSave.GetString(_playerRecordFinalTimeKey)) : 0;
-        long _playerRecordFinalMaxTime = _kTime;
+        string _playerRevengeFinalTimeKey = PluginSingleton<PlayerInforMgr>.Instance.playerInfo.id + "BalanceArenaRevengeFinalTime";
+        long _kTime = LocalSave.HasKey(_playerRevengeFinalTimeKey) ? long.Parse(LocalSave.GetString(_playerRevengeFinalTimeKey)) : 0;
+        long _playerRevengeFinalMaxTime = _kTime;
         for (var i = 0; i < p.infos.Count; ++i) {
             BalanceArenaInfo info = new BalanceArenaInfo();
             info.SetData(p.infos[i]);
             RevengeInfoList.Add(info);
-            _playerRecordFinalMaxTime = Math.Max(_playerRecordFinalMaxTime, p.infos[i].createTime);
+            _playerRevengeFinalMaxTime = Math.Max(_playerRevengeFinalMaxTime, p.infos[i].createTime);
         }
         if (p.infos.Count == 0)
         {
@@ -508,15 +508,15 @@ public class BalanceArenaMgr : PluginSingleton<BalanceArenaMgr> {
         }
         if (needShowRevengeFlag == true)
         {
-            LocalSave.SetString(_playerRecordFinalTimeKey, _playerRecordFinalMaxTime.ToString());
+            LocalSave.SetString(_playerRevengeFinalTimeKey, _playerRevengeFinalMaxTime.ToString());
         }
     }
     //玩家复仇信息更新
     private void S2113_Balance_UpdateRevenge(NetworkPacket _msg) {
         needShowRevengeFlag = false;
-        string _playerRecordFinalTimeKey = PluginSingleton<PlayerInforMgr>.Instance.playerInfo.id + "BalanceArenaRevengeFinalTime";
-        long _kTime = LocalSave.HasKey(_playerRecordFinalTimeKey) ? long.Parse(LocalSave.GetString(_playerRecordFinalTimeKey)) : 0;
-        long _playerRecordFinalMaxTime = _kTime;
+        string _playerRevengeFinalTimeKey = PluginSingleton<PlayerInforMgr>.Instance.playerInfo.id + "BalanceArenaRevengeFinalTime";
+        long _kTime = LocalSave.HasKey(_playerRevengeFinalTimeKey) ? long.Parse(LocalSave.GetString(_playerRevengeFinalTimeKey)) : 0;
+        long _playerRevengeFinalMaxTime = _kTime;
         var p = _msg.GetPacketData<S_Balance_UpdateRevenge.data>();
         // oppType 1 appends a revenge target; any other value removes the first entry with the
         // same cid.
@@ -525,14 +525,14 @@ public class BalanceArenaMgr : PluginSingleton<BalanceArenaMgr> {
             BalanceArenaInfo info = new BalanceArenaInfo();
             info.SetData(p.info);
             RevengeInfoList.Add(info);
-            _playerRecordFinalMaxTime = Math.Max(_playerRecordFinalMaxTime, p.info.createTime);
+            _playerRevengeFinalMaxTime = Math.Max(_playerRevengeFinalMaxTime, p.info.createTime);
             if (p.info.createTime > _kTime)
             {
                 needShowRevengeFlag = true;
             }
             if (needShowRevengeFlag == true)
             {
-                LocalSave.SetString(_playerRecordFinalTimeKey, _playerRecordFinalMaxTime.ToString());
+                LocalSave.SetString(_playerRevengeFinalTimeKey, _playerRevengeFinalMaxTime.ToString());
             }
         }
         else {
