@@ -422,13 +422,13 @@ public class BalanceArenaMgr : PluginSingleton<BalanceArenaMgr> {
         string _playerRecordFinalTimeKey = PluginSingleton<PlayerInforMgr>.Instance.playerInfo.id + "BalanceArenaRecordFinalTime";
         // The stored value must be a long; a corrupt string makes long.Parse throw here. With no
         // key the baseline is 0, so every win counts as new.
-        long _kTime = LocalSave.HasKey(_playerRecordFinalTimeKey) ? long.Parse(LocalSave.GetString(_playerRecordFinalTimeKey)) : 0;
-        long _playerRecordFinalMaxTime = _kTime;
+        long _savedTime = LocalSave.HasKey(_playerRecordFinalTimeKey) ? long.Parse(LocalSave.GetString(_playerRecordFinalTimeKey)) : 0;
+        long _playerRecordFinalMaxTime = _savedTime;
         foreach (core.FightReviewInfo.summary _info in p.fightReview) {
             ArenaRecordInfo info = new ArenaRecordInfo();
             info.SetData(_info);
             recordList.Add(info);
-            if (_info.saveTime > _kTime && info.result == (int)FightResult.FIGHT_RESULT_SELF_WIN && info.fightType == (int)FightType.FIGHT_TYPE_BALANCE)
+            if (_info.saveTime > _savedTime && info.result == (int)FightResult.FIGHT_RESULT_SELF_WIN && info.fightType == (int)FightType.FIGHT_TYPE_BALANCE)
             {
                 needShowRecordFlag = true;
             }
@@ -490,8 +490,8 @@ public class BalanceArenaMgr : PluginSingleton<BalanceArenaMgr> {
         RevengeInfoList.Clear();
         needShowRevengeFlag = false;
         string _playerRevengeFinalTimeKey = PluginSingleton<PlayerInforMgr>.Instance.playerInfo.id + "BalanceArenaRevengeFinalTime";
-        long _kTime = LocalSave.HasKey(_playerRevengeFinalTimeKey) ? long.Parse(LocalSave.GetString(_playerRevengeFinalTimeKey)) : 0;
-        long _playerRevengeFinalMaxTime = _kTime;
+        long _savedTime = LocalSave.HasKey(_playerRevengeFinalTimeKey) ? long.Parse(LocalSave.GetString(_playerRevengeFinalTimeKey)) : 0;
+        long _playerRevengeFinalMaxTime = _savedTime;
         for (var i = 0; i < p.infos.Count; ++i) {
             BalanceArenaInfo info = new BalanceArenaInfo();
             info.SetData(p.infos[i]);
@@ -502,7 +502,7 @@ public class BalanceArenaMgr : PluginSingleton<BalanceArenaMgr> {
         {
             return;
         }
-        if (p.infos[p.infos.Count - 1].createTime > _kTime)
+        if (p.infos[p.infos.Count - 1].createTime > _savedTime)
         {
             needShowRevengeFlag = true;
         }
@@ -515,8 +515,8 @@ public class BalanceArenaMgr : PluginSingleton<BalanceArenaMgr> {
     private void S2113_Balance_UpdateRevenge(NetworkPacket _msg) {
         needShowRevengeFlag = false;
         string _playerRevengeFinalTimeKey = PluginSingleton<PlayerInforMgr>.Instance.playerInfo.id + "BalanceArenaRevengeFinalTime";
-        long _kTime = LocalSave.HasKey(_playerRevengeFinalTimeKey) ? long.Parse(LocalSave.GetString(_playerRevengeFinalTimeKey)) : 0;
-        long _playerRevengeFinalMaxTime = _kTime;
+        long _savedTime = LocalSave.HasKey(_playerRevengeFinalTimeKey) ? long.Parse(LocalSave.GetString(_playerRevengeFinalTimeKey)) : 0;
+        long _playerRevengeFinalMaxTime = _savedTime;
         var p = _msg.GetPacketData<S_Balance_UpdateRevenge.data>();
         // oppType 1 appends a revenge target; any other value removes the first entry with the
         // same cid.
@@ -526,7 +526,7 @@ public class BalanceArenaMgr : PluginSingleton<BalanceArenaMgr> {
             info.SetData(p.info);
             RevengeInfoList.Add(info);
             _playerRevengeFinalMaxTime = Math.Max(_playerRevengeFinalMaxTime, p.info.createTime);
-            if (p.info.createTime > _kTime)
+            if (p.info.createTime > _savedTime)
             {
                 needShowRevengeFlag = true;
             }
@@ -552,8 +552,8 @@ public class BalanceArenaMgr : PluginSingleton<BalanceArenaMgr> {
     private void S2114_Balance_UpdateFightReview(NetworkPacket _msg) {
         var p = _msg.GetPacketData<S_Balance_UpdateFightReview.data>();
         string _playerRecordFinalTimeKey = PluginSingleton<PlayerInforMgr>.Instance.playerInfo.id + "BalanceArenaRecordFinalTime";
-        long _kTime = LocalSave.HasKey(_playerRecordFinalTimeKey) ? long.Parse(LocalSave.GetString(_playerRecordFinalTimeKey)) : 0;
-        long _playerRecordFinalMaxTime = _kTime;
+        long _savedTime = LocalSave.HasKey(_playerRecordFinalTimeKey) ? long.Parse(LocalSave.GetString(_playerRecordFinalTimeKey)) : 0;
+        long _playerRecordFinalMaxTime = _savedTime;
         // The flag is reset before checking, so it reflects only this one record, not earlier
         // ones.
         needShowRecordFlag = false;
@@ -561,7 +561,7 @@ public class BalanceArenaMgr : PluginSingleton<BalanceArenaMgr> {
         ArenaRecordInfo info = new ArenaRecordInfo();
         info.SetData(_info);
         recordList.Add(info);
-        if (_info.saveTime > _kTime && info.result == (int)FightResult.FIGHT_RESULT_SELF_WIN && info.fightType == (int)FightType.FIGHT_TYPE_BALANCE)
+        if (_info.saveTime > _savedTime && info.result == (int)FightResult.FIGHT_RESULT_SELF_WIN && info.fightType == (int)FightType.FIGHT_TYPE_BALANCE)
         {
             needShowRecordFlag = true;
         }
